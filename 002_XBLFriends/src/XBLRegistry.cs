@@ -191,7 +191,7 @@ namespace XBLFriends
                     installedNotified = true;
                 }
             }
-            else if (String.Compare(status, XBLLanguage.GROUP_ONLINE) == 0)
+            else if (String.Compare(status, language.GROUP_ONLINE) == 0)
             {
                 installedNotified = true;
             }
@@ -232,23 +232,23 @@ namespace XBLFriends
                 // instead of falling back to -1.
                 order = Int16.Parse(ob.ToString());
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_WAITING) == 0)
+            else if (String.Compare(group, language.GROUP_WAITING) == 0)
             {
                 order = 0;
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_ONLINE) == 0)
+            else if (String.Compare(group, language.GROUP_ONLINE) == 0)
             {
                 order = 1;
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_BUSY) == 0)
+            else if (String.Compare(group, language.GROUP_BUSY) == 0)
             {
                 order = 2;
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_AWAY) == 0)
+            else if (String.Compare(group, language.GROUP_AWAY) == 0)
             {
                 order = 3;
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_OFFLINE) == 0)
+            else if (String.Compare(group, language.GROUP_OFFLINE) == 0)
             {
                 order = 4;
             }
@@ -457,7 +457,7 @@ namespace XBLFriends
                     expand = false;
                 }
             }
-            else if (String.Compare(group, XBLLanguage.GROUP_OFFLINE) == 0)
+            else if (String.Compare(group, language.GROUP_OFFLINE) == 0)
             {
                 expand = false;
             }

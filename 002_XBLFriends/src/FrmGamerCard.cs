@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+using XBLFriendsClasses;
+
+namespace XBLFriends
+{
+    public class FrmGamerCard : Form
+    {
+        public FrmGamerCard(XBLFriend friend) { }
+    }
+}

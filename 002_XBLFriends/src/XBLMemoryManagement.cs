@@ -1,0 +1,7 @@
+namespace XBLFriends
+{
+    public class XBLMemoryManagement
+    {
+        public void FlushMemory() { }
+    }
+}
