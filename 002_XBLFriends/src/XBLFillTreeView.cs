@@ -205,6 +205,8 @@ namespace XBLFriends
         // Reads exactly the advertised length; a missing length of -1 yields an empty array rather
         // than null.
         array = imgBinaryReader.ReadBytes(checked((int)imageLength));
+        // An unclosed response keeps its connection, and later requests to the host stall.
+        imgResponse.Close();
       }
       catch (Exception)
       {        

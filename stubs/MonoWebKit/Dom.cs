@@ -61,8 +61,19 @@ namespace Mono.WebKit
         public void SetAttribute(string name, string value) { N.SetAttributeValue(name, HtmlEntity.Entitize(value ?? "", true, true)).QuoteType = AttributeValueQuote.DoubleQuote; }
         public bool HasAttribute(string name) => Has(N, name);
         public IElementCollection GetElementsByTagName(string id) => Find(id);
-        public string InnerHTML { get => N.InnerHtml; set => N.InnerHtml = value; }
-        public string OuterHTML { get => N.OuterHtml; set { } }
+        public string InnerHTML { get => Source(false); set => N.InnerHtml = value; }
+        public string OuterHTML { get => Source(true); set { } }
+
+        // The page's own text between the tags, as written: HtmlAgilityPack's InnerHtml/OuterHtml rewrite
+        // void tags (<br /> becomes <br>). An element with no closing tag falls back to them.
+        string Source(bool outer)
+        {
+            HtmlNode end = N.EndNode;
+            if (end == null || end == N || end.OuterStartIndex < 0) return outer ? N.OuterHtml : N.InnerHtml;
+            string text = N.OwnerDocument.Text;
+            return outer ? text.Substring(N.OuterStartIndex, end.OuterStartIndex + end.OuterLength - N.OuterStartIndex)
+                         : text.Substring(N.InnerStartIndex, end.OuterStartIndex - N.InnerStartIndex);
+        }
         public string InnerText { get => N.ChildNodes.Count == 0 ? "" : string.Concat(N.ChildNodes.Select(Text)); set { } }
         public string OuterText { get => InnerText; set { } }
         public string TagName => N.Name.ToUpperInvariant();
