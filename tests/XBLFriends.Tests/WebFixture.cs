@@ -30,7 +30,8 @@ namespace XBLFriends.Tests
         public const string ME = "PlayerOne";
 
         public readonly string DataFile;
-        private readonly Process _server;
+        private readonly int _port;
+        private Process _server;
 
         public WebFixture()
         {
@@ -39,15 +40,32 @@ namespace XBLFriends.Tests
             File.Copy(Path.Combine(bin, "xboxlive.xml"), DataFile);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            _port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "XboxLiveServer.exe") + "\" " + port + " \"" + DataFile + "\"");
+            _server = startServer();
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", _port);
+            Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+        }
+
+        private Process startServer()
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "XboxLiveServer.exe") + "\" " + _port + " \"" + DataFile + "\"");
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
-            _server = Process.Start(start);
-            _server.StandardOutput.ReadLine();
-            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
-            Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+            var server = Process.Start(start);
+            server.StandardOutput.ReadLine();
+            return server;
+        }
+
+        /// <summary>
+        /// The site keeps its sessions in memory: a new server has signed everybody out.
+        /// </summary>
+        public void SignOut()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+            _server = startServer();
         }
 
         public XDocument Data { get { return XDocument.Load(DataFile); } }
