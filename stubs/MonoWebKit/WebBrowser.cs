@@ -22,7 +22,14 @@ namespace Mono.WebKit
         Doc doc;
         int gen; // navigation number: a newer navigation (or Stop) drops the results of an older one
 
-        public bool Load(IntPtr handle, int width, int height) { ctx = SynchronizationContext.Current; Initialized = true; return true; }
+        // Load runs on the thread that creates the control: its events go back there, through WinForms' own
+        // context even when a host (a test runner) has put another one in place.
+        public bool Load(IntPtr handle, int width, int height)
+        {
+            ctx = SynchronizationContext.Current as System.Windows.Forms.WindowsFormsSynchronizationContext ?? new System.Windows.Forms.WindowsFormsSynchronizationContext();
+            Initialized = true;
+            return true;
+        }
         public void Shutdown() { gen++; }
         public void FocusIn(FocusOption focus) { }
         public void FocusOut() { }
