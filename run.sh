@@ -6,7 +6,7 @@
 set -e
 cd "$(dirname "$0")"
 port=${XBL_PORT:-8642}
-dotnet build XBLFriends.sln -c Release -nologo -v q > /dev/null
+dotnet build XBLFriends.sln -c Release -nologo -v q -clp:ErrorsOnly
 if ! (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null; then
   mono stubs/XboxLiveServer/bin/Release/net48/XboxLiveServer.exe "$port" stubs/xboxlive.xml > /tmp/xboxlive-site.log 2>&1 &
   until (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null; do sleep 0.2; done
