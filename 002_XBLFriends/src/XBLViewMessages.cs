@@ -75,7 +75,7 @@ namespace XBLFriends
 
         /// <summary>
         /// Pending-operation flags; webBrowserDocumentCompleted tests them in the declared order
-        /// and handles only the first one that is set.
+        /// and handles only the first one that is set, whose parser clears it.
         /// </summary>
         private bool _toCount = false;
         private bool _toList = false;
@@ -183,6 +183,7 @@ namespace XBLFriends
         /// </summary>
         private void countMessages(HtmlDocument document)
         {
+            _toCount = false;
             // Worked example: 3 read rows and 2 unread rows give nonRead 2 and total 3; total then
             // becomes 5, and the text ends with (2/5).
             int nonRead = 0;
@@ -219,6 +220,7 @@ namespace XBLFriends
         /// </summary>
         private void parseMessages(HtmlDocument document)
         {
+            _toList = false;
             // Each tbody that contains an H4 becomes one XBLMessage appended to _oMessages; rows
             // without an H4 are skipped.
             HtmlElement shellBody = document.GetElementById(XBCSHELLBODY);
@@ -289,6 +291,7 @@ namespace XBLFriends
         /// </summary>
         private void getBody(HtmlDocument document)
         {
+            _toGetMsg = false;
             // Writes the body into the message passed to getMessage; if the message panel or the
             // text panel is missing, MESSAGE is left unchanged.
             HtmlElement messagePanel = document.GetElementById(MESSAGEPANEL);
@@ -316,6 +319,7 @@ namespace XBLFriends
         /// </summary>
         private void messageDeleted()
         {
+            _toDelete = false;
             // Reads the raw page source rather than the DOM and shows the text of the first
             // paragraph after the status div in a message box; no box appears if either one is
             // absent.
