@@ -6,6 +6,7 @@
  * handler, shows what that handler has just filled in.
  */
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using OutlookStyleControls;
@@ -32,7 +33,6 @@ namespace XBLFriends
         private Panel _inbox = new Panel(), _new = new Panel();
         private ListView _list = new ListView();
         private TextBox _body = new TextBox(), _to = new TextBox(), _text = new TextBox();
-        private ContextMenuStrip _friendsMenu = new ContextMenuStrip();
         private Font _bold;
 
         public FrmXBLOutlook(XBLFriendCollection friends, XBLMyGamerTag me, string to)
@@ -67,16 +67,18 @@ namespace XBLFriends
             _inbox.Controls.AddRange(new Control[] { _body, _list, buttons(new string[] { language.REPLY, language.FORWARD, language.DELETE }, replyClick, forwardClick, deleteClick) });
 
             Button toButton = new Button();
-            toButton.Text = language.TO;
+            toButton.Name = toButton.Text = language.TO;
+            toButton.ContextMenuStrip = new ContextMenuStrip();
+            toButton.ContextMenuStrip.Opening += new CancelEventHandler(friendsOpening);
             toButton.Dock = DockStyle.Left;
             toButton.Click += new EventHandler(toClick);
-            _to.Name = "to";
+            _to.Name = "recipients";
             _to.Dock = DockStyle.Fill;
             Panel toPanel = new Panel();
             toPanel.Dock = DockStyle.Top;
             toPanel.Height = toButton.Height;
             toPanel.Controls.AddRange(new Control[] { _to, toButton });
-            _text.Name = "text";
+            _text.Name = "message";
             _text.Multiline = true;
             _text.ScrollBars = ScrollBars.Vertical;
             _text.Dock = DockStyle.Fill;
@@ -218,11 +220,16 @@ namespace XBLFriends
 
         private void toClick(object sender, EventArgs e)
         {
-            _friendsMenu.Items.Clear();
-            foreach (XBLFriend friend in _friends)
-                _friendsMenu.Items.Add(friend.GAMERCARD.GAMERCARD, null, new EventHandler(friendPicked));
             Control button = (Control)sender;
-            _friendsMenu.Show(button, new Point(0, button.Height));
+            button.ContextMenuStrip.Show(button, new Point(0, button.Height));
+        }
+
+        private void friendsOpening(object sender, CancelEventArgs e)
+        {
+            ContextMenuStrip menu = (ContextMenuStrip)sender;
+            menu.Items.Clear();
+            foreach (XBLFriend friend in _friends)
+                menu.Items.Add(friend.GAMERCARD.GAMERCARD, null, new EventHandler(friendPicked));
         }
 
         private void friendPicked(object sender, EventArgs e)
