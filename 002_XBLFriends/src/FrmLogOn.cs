@@ -70,7 +70,6 @@ namespace XBLFriends
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.Load += new EventHandler(this.FrmLogOn_Load);
             this.ResumeLayout(false);
         }
 
@@ -97,10 +96,8 @@ namespace XBLFriends
 
             _webBrowser = new WebBrowser();
             _webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowserDocumentCompleted);
-        }
-
-        private void FrmLogOn_Load(object sender, EventArgs e)
-        {
+            // The page arrives through the message loop, that is once the dialog runs. Not in
+            // Load: Mono raises Load again when ShowInTaskbar changes.
             _webBrowser.Url = new Uri(_hrefProfile.Replace("xx-XX", _reg.getMyLanguage()));
         }
 
