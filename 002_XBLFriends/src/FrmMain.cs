@@ -842,11 +842,11 @@ namespace XBLFriends
 
             ArrayList arrNotifyFriends = new ArrayList();
 
-            // A friend is announced only when they are online now and were listed before with a
-            // different status; friends who are new to the list are never announced.
+            // A friend is announced only when his status is a notified group (options) and he was
+            // listed before with a different status; friends who are new to the list are never announced.
             foreach (XBLFriend elem in this._conFriends.FRIENDS)
             {
-                if (string.Compare(elem.STATUS, language.GROUP_ONLINE) == 0)
+                if (_reg.isStatusNotified(elem.STATUS))
                 {
                     foreach (XBLFriend elem2 in _oldFriends)
                     {

@@ -20,8 +20,7 @@ namespace XBLFriends
     private const String GAMETILE = "http://www.360voice.com/api/games-list.asp?name=";
 
     /// <summary>
-    /// Orders top-level nodes by name, but pushes the offline group down and pulls the waiting
-    /// group up.
+    /// Orders nodes by the group order saved in the registry, then by name.
     /// </summary>
     public class NodeSorter : IComparer
     {
@@ -35,15 +34,10 @@ namespace XBLFriends
         TreeNode tx = x as TreeNode;
         TreeNode ty = y as TreeNode;
 
-        Int32 valor = String.Compare(tx.Name, ty.Name);
+        Int32 valor = _reg.getGroupOrder(tx.Name).CompareTo(_reg.getGroupOrder(ty.Name));
 
-        // Only the left node is tested, so the special groups win whenever they are compared as x;
-        // the comparison is never symmetric for them.
-        if (String.Compare(tx.Name, language.GROUP_OFFLINE) == 0)
-          valor = 1;
-        else
-          if (String.Compare(tx.Name, language.GROUP_WAITING) == 0)
-            valor = -1;
+        if (valor == 0)
+          valor = String.Compare(tx.Name, ty.Name);
 
         return valor; //compara por nombre del nodo
       }
@@ -150,13 +144,13 @@ namespace XBLFriends
           if (tn.Length == 1)
           {
             // A friend whose group changed is cloned into the new group before the old node is
-            // taken out.
+            // taken out of its old group.
             if(tn[0].Parent.Name != keyGroup)
             {
               clonTreeNode = (TreeNode) tn[0].Clone();
               updateFriend(clonTreeNode, oFriend);
               _treeView.Nodes[keyGroup].Nodes.Add(clonTreeNode);
-              _treeView.Nodes[keyGroup].Nodes.Remove(tn[0]);
+              tn[0].Remove();
             }
             else
               updateFriend(tn[0], oFriend);

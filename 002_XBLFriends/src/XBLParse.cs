@@ -224,9 +224,8 @@ namespace XBLFriends
             // ************ Controle de description avec lien html
             int iStartDescription = description.IndexOf("<");
 
-            // Removes, starting at the first <, a count equal to Length minus the index of the
-            // first >, plus 1. Example: Hi <a>x has length 7, < at 3 and > at 5, so Remove(3, 3)
-            // returns Hi x.
+            // Removes the first tag, from the first < to the first >. Example: Visit <a href="x">my
+            // site has < at 6 and > at 17, so Remove(6, 12) returns Visit my site.
             if (iStartDescription != -1)
             {
                 // Il y a du Html dans la description, il faut l'enlever
@@ -234,7 +233,7 @@ namespace XBLFriends
 
                 if (iEndDescription != -1)
                 {
-                    description = description.Remove(iStartDescription, description.Length - iEndDescription + 1);
+                    description = description.Remove(iStartDescription, iEndDescription - iStartDescription + 1);
                 }
             }
             return description;
