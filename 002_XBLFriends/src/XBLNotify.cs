@@ -1,10 +1,76 @@
+using System;
 using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Media;
 using System.Windows.Forms;
 
 namespace XBLFriends
 {
+    /// <summary>
+    /// Announces the friends whose status changed: their sounds, then a balloon tip or a popup,
+    /// as chosen in the options.
+    /// </summary>
     public class XBLNotify
     {
-        public void ShowNotification(ArrayList gamertags, NotifyIcon icon) { }
+        private XBLRegistry _reg = new XBLRegistry();
+
+        public void ShowNotification(ArrayList gamertags, NotifyIcon icon)
+        {
+            if (gamertags.Count == 0)
+                return;
+
+            if (_reg.getEarNotifySound())
+            {
+                foreach (string gamertag in gamertags)
+                {
+                    // An empty sound is the default online.wav beside the exe.
+                    string sound = _reg.getSoundOfFriend(gamertag);
+                    if (string.IsNullOrEmpty(sound))
+                        sound = Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE);
+                    try
+                    {
+                        new SoundPlayer(sound).PlaySync();
+                    }
+                    catch (Exception) { }
+                }
+            }
+
+            if (_reg.getSeeVisualNotification())
+            {
+                string text = string.Format(language.NEW_STATUS, string.Join(", ", (string[])gamertags.ToArray(typeof(string))));
+                if (_reg.isToolTipNotification())
+                    icon.ShowBalloonTip(5000, language.XBOX_LIVE, text, ToolTipIcon.Info);
+                else
+                    showPopup(text);
+            }
+        }
+
+        /// <summary>
+        /// A small window at the bottom right of the screen that closes itself after 5 seconds.
+        /// </summary>
+        private void showPopup(string text)
+        {
+            Form popup = new Form();
+            Label label = new Label();
+            Timer timer = new Timer();
+            label.Dock = DockStyle.Fill;
+            label.TextAlign = ContentAlignment.MiddleCenter;
+            label.Text = text;
+            popup.Controls.Add(label);
+            popup.Text = language.XBOX_LIVE;
+            popup.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            popup.ShowInTaskbar = false;
+            popup.TopMost = true;
+            popup.BackColor = SystemColors.Info;
+            popup.StartPosition = FormStartPosition.Manual;
+            popup.Size = new Size(220, 80);
+            Rectangle area = Screen.PrimaryScreen.WorkingArea;
+            popup.Location = new Point(area.Right - popup.Width, area.Bottom - popup.Height);
+            timer.Interval = 5000;
+            timer.Tick += delegate { timer.Dispose(); popup.Close(); };
+            timer.Start();
+            popup.Show();
+        }
     }
 }
