@@ -168,31 +168,24 @@ namespace XBLFriends
 
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
-            HtmlElement ele;
-            if (!_confirmed)
+            HtmlDocument document = this.webBrowser.Document;
+            HtmlElement ele = document.GetElementById(CONFIRMBUTTON);
+            if (!_confirmed && ele != null)
             {
                 // _confirmed is set before the click, because the click's page load re-enters
                 // this handler.
-                ele = this.webBrowser.Document.GetElementById(CONFIRMBUTTON);
-                if (ele != null)
-                {
-                    _confirmed = true;
-                    ele.InvokeMember("click");
-                    return;
-                }
+                _confirmed = true;
+                ele.InvokeMember("click");
+                return;
             }
+
+            // The site's answer; a refusal may come at once (an unknown gamertag), and a page
+            // with no answer (the sign-in page, for one) is an error.
+            ele = document.GetElementById(STATUSPANEL);
+            if (ele != null)
+                MessageBox.Show(ele.InnerText, _title, MessageBoxButtons.OK, MessageBoxIcon.Information);
             else
-            {
-                ele = this.webBrowser.Document.GetElementById(STATUSPANEL);
-                if (ele != null)
-                {
-                    MessageBox.Show(ele.InnerText, _title, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    _done = true;
-                    return;
-                }
-            }
-            // A page without the expected element (the sign-in page, for one) ends the action.
-            MessageBox.Show(language.ERROR, _title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(language.ERROR, _title, MessageBoxButtons.OK, MessageBoxIcon.Error);
             _done = true;
         }
     }

@@ -135,10 +135,13 @@ namespace XBLFriends
             string sound = this.textBoxSound.Text;
             if (string.IsNullOrEmpty(sound))
                 sound = Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE);
-            // A missing sound device or an unreadable file plays nothing.
+            // Loaded here, so a missing file throws here; it then plays off the UI thread. A
+            // missing sound device plays nothing.
             try
             {
-                new SoundPlayer(sound).PlaySync();
+                SoundPlayer player = new SoundPlayer(sound);
+                player.Load();
+                player.Play();
             }
             catch (Exception) { }
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Media;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace XBLFriends
@@ -22,18 +23,28 @@ namespace XBLFriends
 
             if (_reg.getEarNotifySound())
             {
+                ArrayList sounds = new ArrayList();
                 foreach (string gamertag in gamertags)
                 {
                     // An empty sound is the default online.wav beside the exe.
                     string sound = _reg.getSoundOfFriend(gamertag);
-                    if (string.IsNullOrEmpty(sound))
-                        sound = Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE);
-                    try
-                    {
-                        new SoundPlayer(sound).PlaySync();
-                    }
-                    catch (Exception) { }
+                    sounds.Add(string.IsNullOrEmpty(sound) ? Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE) : sound);
                 }
+                // The sounds play one after another off the UI thread, so a player that never ends
+                // (Mono with no sound device) holds only this thread; a sound that fails is skipped.
+                Thread player = new Thread(delegate ()
+                {
+                    foreach (string sound in sounds)
+                    {
+                        try
+                        {
+                            new SoundPlayer(sound).PlaySync();
+                        }
+                        catch (Exception) { }
+                    }
+                });
+                player.IsBackground = true;
+                player.Start();
             }
 
             if (_reg.getSeeVisualNotification())
@@ -53,7 +64,7 @@ namespace XBLFriends
         {
             Form popup = new Form();
             Label label = new Label();
-            Timer timer = new Timer();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             label.Dock = DockStyle.Fill;
             label.TextAlign = ContentAlignment.MiddleCenter;
             label.Text = text;
