@@ -78,7 +78,7 @@ namespace XBLFriends.Tests
                 browser.Document.GetElementById("login").SetAttribute("value", EMAIL);
                 browser.Document.GetElementById("passwd").SetAttribute("value", PASSWORD);
                 browser.Document.GetElementById("SignInButton").InvokeMember("click");
-                Assert.True(Ui.PumpUntil(() => browser.Document.GetElementById("XbcGamerTag") != null));
+                Assert.True(Ui.PumpUntil(() => browser.Document != null && browser.Document.GetElementById("XbcGamerTag") != null));
             }
         }
 
