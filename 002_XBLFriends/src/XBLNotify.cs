@@ -30,8 +30,7 @@ namespace XBLFriends
                     string sound = _reg.getSoundOfFriend(gamertag);
                     sounds.Add(string.IsNullOrEmpty(sound) ? Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE) : sound);
                 }
-                // The sounds play one after another off the UI thread, so a player that never ends
-                // (Mono with no sound device) holds only this thread; a sound that fails is skipped.
+                // The sounds play one after another off the UI thread; a sound that fails is skipped.
                 Thread player = new Thread(delegate ()
                 {
                     foreach (string sound in sounds)
