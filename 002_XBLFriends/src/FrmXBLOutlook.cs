@@ -188,21 +188,26 @@ namespace XBLFriends
 
         private void replyClick(object sender, EventArgs e)
         {
-            answer(false, selected() == null ? null : selected().FROM, string.Empty);
+            answer(false);
         }
 
         private void forwardClick(object sender, EventArgs e)
         {
-            answer(true, string.Empty, selected() == null ? null : selected().MESSAGE);
+            answer(true);
         }
 
-        private void answer(bool forward, string to, string text)
+        /// <summary>
+        /// A new message answering the selected one: a reply goes to its sender, a forward holds
+        /// its body.
+        /// </summary>
+        private void answer(bool forward)
         {
-            if (selected() != null)
+            XBLMessage msg = selected();
+            if (msg != null)
             {
-                _answered = selected();
+                _answered = msg;
                 _forward = forward;
-                showNew(to, text);
+                showNew(forward ? string.Empty : msg.FROM, forward ? msg.MESSAGE : string.Empty);
             }
         }
 
