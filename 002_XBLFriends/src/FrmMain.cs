@@ -580,6 +580,7 @@ namespace XBLFriends
             }
 
             saveTreeNodesState();
+            notifyIcon.Dispose();
 
             Application.ExitThread();
             Application.Exit();
