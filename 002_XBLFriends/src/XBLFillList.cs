@@ -85,7 +85,7 @@ namespace XBLFriends
         private string getGroup(XBLFriend friend)
         {
             string group = string.Empty;
-            if (_reg.getGroupByStatus() || friend.STATUS == language.GROUP_AWAY || friend.STATUS == language.GROUP_OFFLINE || friend.STATUS == language.GROUP_WAITING)
+            if (_reg.getGroupByStatus() || string.IsNullOrEmpty(friend.PLAYINGGAME) || friend.STATUS == language.GROUP_AWAY || friend.STATUS == language.GROUP_OFFLINE || friend.STATUS == language.GROUP_WAITING)
             {
                 group = friend.STATUS;
             }

@@ -213,9 +213,9 @@ namespace XBLFriends
     {
       var result = String.Empty;
 
-      // Away, offline and waiting friends always group by status, even when grouping by game is
-      // chosen.
-      if (_reg.getGroupByStatus() || friend.STATUS == language.GROUP_AWAY || friend.STATUS == language.GROUP_OFFLINE || friend.STATUS == language.GROUP_WAITING)
+      // Away, offline and waiting friends, and friends in no game, always group by status, even
+      // when grouping by game is chosen.
+      if (_reg.getGroupByStatus() || String.IsNullOrEmpty(friend.PLAYINGGAME) || friend.STATUS == language.GROUP_AWAY || friend.STATUS == language.GROUP_OFFLINE || friend.STATUS == language.GROUP_WAITING)
         result = friend.STATUS;
       else
         result = friend.PLAYINGGAME;
@@ -337,11 +337,12 @@ namespace XBLFriends
         {
           try
           {                       
-            var reader = new XmlTextReader(GAMETILE+game);                       
+            var reader = new XmlTextReader(GAMETILE+Uri.EscapeDataString(game));                       
             reader.DtdProcessing = DtdProcessing.Ignore;
             reader.MoveToContent();
 
             var stringDocument = reader.ReadOuterXml();
+            reader.Close();
 
             int inicio, fin;
             inicio = stringDocument.IndexOf("<tile32>");

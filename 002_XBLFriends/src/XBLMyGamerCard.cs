@@ -33,9 +33,9 @@ namespace XBLFriends
 
     private void loadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
     {
-      // On any failure or cancellation the plain card is loaded instead. If that also fails, this
-      // handler runs again and retries it.
-      if (e.Error != null || e.Cancelled)
+      // On any failure or cancellation of the last-game card the plain card is loaded instead; a
+      // failed plain card is left as it is.
+      if ((e.Error != null || e.Cancelled) && _pic.ImageLocation.StartsWith(_hrefMyGamerCardLastGame.Replace("XX", _reg.getCamerCardLanguage())))
       {
         loadAsync(_hrefMyGamerCardDefault.Replace("XX", _reg.getCamerCardLanguage()));
       }

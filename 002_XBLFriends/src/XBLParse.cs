@@ -137,9 +137,8 @@ namespace XBLFriends
             int iScore = 0;
             try
             {
-                // short.Parse caps scores at 32767; empty, non-numeric or larger text is caught
-                // and gives 0.
-                iScore = short.Parse(dataToParse);
+                // Empty or non-numeric text is caught and gives 0.
+                iScore = int.Parse(dataToParse);
             }
             catch (Exception)
             {

@@ -415,15 +415,14 @@ namespace XBLFriends
             getMyOutlook(gamertag).SetValue(number.ToString() + FORWARD, forward);
         }
         /// <summary>
-        /// Both deletes share one try, so if the reply value is absent the exception skips the
-        /// forward delete too; any failure is swallowed.
+        /// A flag that was never stored is skipped; any other failure is swallowed.
         /// </summary>
         public void deleteMailTrace(string gamertag, int number)
         {
             try
             {
-                getMyOutlook(gamertag).DeleteValue(number.ToString() + REPLY);
-                getMyOutlook(gamertag).DeleteValue(number.ToString() + FORWARD);
+                getMyOutlook(gamertag).DeleteValue(number.ToString() + REPLY, false);
+                getMyOutlook(gamertag).DeleteValue(number.ToString() + FORWARD, false);
             }
             catch (Exception)
             {

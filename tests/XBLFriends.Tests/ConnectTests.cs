@@ -79,7 +79,7 @@ namespace XBLFriends.Tests
             Assert.Equal("Alice360 - Joinable - Campaign - Level 3", alice.Text);
             Assert.EndsWith(language.SCORE + " : 8520", alice.ToolTipText);
             Assert.Equal("DashKid - Score : 1500", tree.Nodes[language.GROUP_ONLINE].Nodes["DashKid"].Text);
-            Assert.True(tree.ImageList.Images.ContainsKey("Alice360"));
+            Assert.Equal(connection.FRIENDS.Count, tree.ImageList.Images.Count);
             Assert.NotNull(tree.Nodes[language.GROUP_WAITING].Nodes["Carl"]);
 
             _web.Edit(data => WebFixture.Gamer(data, "BusyBee").SetAttributeValue("status", "offline"));

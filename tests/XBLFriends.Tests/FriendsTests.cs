@@ -133,6 +133,23 @@ namespace XBLFriends.Tests
         }
 
         [Fact]
+        public void Grouping_by_game_puts_a_friend_in_no_game_under_his_status()
+        {
+            _reg.setGroupByStatus(false);
+            var alice = Friend("Alice360", language.GROUP_ONLINE);
+            alice.PLAYINGGAME = "Halo 3";
+
+            using (var tree = Tree())
+            {
+                new XBLFillTreeView(Friends(alice, Friend("Bob", language.GROUP_ONLINE)), tree).fillList();
+
+                Assert.Equal(2, tree.Nodes.Count);
+                Assert.NotNull(tree.Nodes["Halo 3"].Nodes["Alice360"]);
+                Assert.NotNull(tree.Nodes[language.GROUP_ONLINE].Nodes["Bob"]);
+            }
+        }
+
+        [Fact]
         public void Groups_follow_the_order_saved_in_the_options()
         {
             string[] order = { language.GROUP_OFFLINE, language.GROUP_ONLINE, language.GROUP_WAITING, language.GROUP_AWAY, language.GROUP_BUSY };
@@ -288,6 +305,19 @@ namespace XBLFriends.Tests
                 var picture = form.Controls.OfType<PictureBox>().Single();
                 Assert.True(Ui.PumpUntil(() => picture.Image != null));
                 Assert.Contains(form.Controls.OfType<Label>(), l => l.Text == "Alice360");
+            }
+        }
+
+        [Fact]
+        public void Gamercard_window_tries_the_plain_card_once_when_there_is_no_card()
+        {
+            using (var form = new FrmGamerCard(Friend("Nobody", language.GROUP_OFFLINE)))
+            {
+                int loads = 0;
+                form.Controls.OfType<PictureBox>().Single().LoadCompleted += (s, e) => loads++;
+                Assert.True(Ui.PumpUntil(() => loads == 2));
+                Ui.Pump(1000);
+                Assert.Equal(2, loads);
             }
         }
     }

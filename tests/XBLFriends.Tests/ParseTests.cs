@@ -65,11 +65,11 @@ namespace XBLFriends.Tests
         }
 
         [Fact]
-        public void AScoreThatIsMissingOrNotAShortIsZeroAndTheNextFieldsStillRead()
+        public void AScoreThatIsMissingOrNotANumberIsZeroAndTheNextFieldsStillRead()
         {
             var friends = parse(
                 friend("/c.png", "Carl", null, "Pending", "Looking for a team"),
-                friend("/e.png", "Elder", "40000", "Away", ""));
+                friend("/e.png", "Elder", "n/a", "Away", ""));
 
             Assert.Equal(0, friends[0].SCORE);
             Assert.Equal("Pending", friends[0].STATUS);
