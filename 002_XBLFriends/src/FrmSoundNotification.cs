@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Media;
 using System.Windows.Forms;
 
@@ -132,9 +131,7 @@ namespace XBLFriends
 
         private void buttonPlay_Click(object sender, EventArgs e)
         {
-            string sound = this.textBoxSound.Text;
-            if (string.IsNullOrEmpty(sound))
-                sound = Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE);
+            string sound = XBLNotify.soundFile(this.textBoxSound.Text);
             // Loaded here, so a missing file throws here; it then plays off the UI thread. A
             // missing sound device plays nothing.
             try

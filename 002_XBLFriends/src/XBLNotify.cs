@@ -25,11 +25,7 @@ namespace XBLFriends
             {
                 ArrayList sounds = new ArrayList();
                 foreach (string gamertag in gamertags)
-                {
-                    // An empty sound is the default online.wav beside the exe.
-                    string sound = _reg.getSoundOfFriend(gamertag);
-                    sounds.Add(string.IsNullOrEmpty(sound) ? Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE) : sound);
-                }
+                    sounds.Add(soundFile(_reg.getSoundOfFriend(gamertag)));
                 // The sounds play one after another off the UI thread; a sound that fails is skipped.
                 Thread player = new Thread(delegate ()
                 {
@@ -54,6 +50,14 @@ namespace XBLFriends
                 else
                     showPopup(text);
             }
+        }
+
+        /// <summary>
+        /// The file a chosen sound plays: an empty one is the default online.wav beside the exe.
+        /// </summary>
+        public static string soundFile(string sound)
+        {
+            return string.IsNullOrEmpty(sound) ? Path.Combine(Application.StartupPath, XBLConst.SOUND_ONLINE) : sound;
         }
 
         /// <summary>

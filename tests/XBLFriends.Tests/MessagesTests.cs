@@ -85,14 +85,23 @@ namespace XBLFriends.Tests
             return item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray();
         }
 
-        [Fact]
-        public void CountShowsUnreadAndTotalOnTheLinkAndTheTrayItem()
+        /// <summary>
+        /// A tray icon with FrmMain's first two menu items, the second being the messages item.
+        /// </summary>
+        private static NotifyIcon Tray()
         {
-            var link = new LinkLabel();
             var icon = new NotifyIcon();
             icon.ContextMenuStrip = new ContextMenuStrip();
             icon.ContextMenuStrip.Items.Add("XBLFriends");
             icon.ContextMenuStrip.Items.Add(language.SEE_MY_MESSAGES);
+            return icon;
+        }
+
+        [Fact]
+        public void CountShowsUnreadAndTotalOnTheLinkAndTheTrayItem()
+        {
+            var link = new LinkLabel();
+            var icon = Tray();
             var view = new XBLViewMessages();
 
             view.count(link, icon);
@@ -256,11 +265,7 @@ namespace XBLFriends.Tests
             _web.Edit(d => WebFixture.Gamer(d, WebFixture.ME).Elements("message").Last().Value = "First\nSecond\nThird");
             var view = new XBLViewMessages();
             var link = new LinkLabel();
-            var icon = new NotifyIcon();
-            icon.ContextMenuStrip = new ContextMenuStrip();
-            icon.ContextMenuStrip.Items.Add("XBLFriends");
-            icon.ContextMenuStrip.Items.Add(string.Empty);
-            view.count(link, icon);
+            view.count(link, Tray());
             Assert.True(Ui.PumpUntil(() => link.Text.Length > 0));
             var message = new XBLMessage();
             message.NUMBER = 3;
