@@ -15,6 +15,6 @@ export http_proxy=http://127.0.0.1:$port MONO_BROWSER_ENGINE=webkit MONO_IOMAP=a
 export MONO_PATH=$PWD/stubs/MonoWebKit/bin/Release/net48
 # No sound card: ALSA plays into the stand-in null device (Mono's player never ends without one).
 [ -e /proc/asound/card0 ] || export ALSA_CONFIG_PATH=$PWD/stubs/alsa-null.conf
-program=002_XBLFriends/bin/Release/net48/XBLFriends.exe
+program=XBLFriends/bin/Release/net48/XBLFriends.exe
 if [ -n "$DISPLAY" ]; then exec mono "$program" "$@"; fi
 exec xvfb-run -a -s "-screen 0 1024x768x24" mono "$program" "$@"
