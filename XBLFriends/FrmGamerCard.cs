@@ -60,7 +60,7 @@ namespace XBLFriends
             InitializeComponent();
 
             _friend = friend;
-            this.Text = language.SEE_GAMERACRD;
+            this.Text = language.SEE_GAMERCARD;
             this.labelGamerTag.Text = friend.GAMERCARD.GAMERCARD;
             new XBLMyGamerCard(this.picGamerCard, friend.GAMERCARD.GAMERCARD).getMyGamerCard();
         }

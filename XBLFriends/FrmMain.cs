@@ -448,7 +448,7 @@ namespace XBLFriends
             // change the language.
             this.Text = language.FRMMAIN_TITLE;
             this.linkSeeYourMessages.Text = language.LOADING;
-            this.seeGamerCardToolStripMenuItem.Text = language.SEE_GAMERACRD;
+            this.seeGamerCardToolStripMenuItem.Text = language.SEE_GAMERCARD;
             this.addToolStripMenuItem.Text = language.ADD_A_FRIEND;
             this.deleteToolStripMenuItem.Text = language.DELETE_FRIEND;
             this.acceptToolStripMenuItem.Text = language.ACCEPT_FRIEND_REQUEST;
@@ -507,7 +507,7 @@ namespace XBLFriends
 
         private void toolStripMenuItemREFRESH_MYGAMERCARD_Click(object sender, EventArgs e)
         {
-            _tGamerCard = new Thread(threaGetMyGamerCard);
+            _tGamerCard = new Thread(threadGetMyGamerCard);
             _tGamerCard.Name = "GAMERCARD";
             _tGamerCard.Start();
         }
@@ -811,7 +811,7 @@ namespace XBLFriends
             this.Invoke(new delegateGetFriendsList(this.getFriendsList));
         }
 
-        private void threaGetMyGamerCard()
+        private void threadGetMyGamerCard()
         {
             this.Invoke(new delegateGetMyGamerCard(this.getMyGamerCard));
         }

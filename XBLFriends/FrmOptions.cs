@@ -661,7 +661,7 @@ namespace XBLFriends
 		
 		private void getGamerCardLanguage()
 		{
-			this.cbxGamerCardLanguage.SelectedIndex = getIndexGamerCardLanguage(_reg.getCamerCardLanguage());
+			this.cbxGamerCardLanguage.SelectedIndex = getIndexGamerCardLanguage(_reg.getGamerCardLanguage());
 		}
 		
 		private void setGamerCardLanguage()
@@ -671,11 +671,11 @@ namespace XBLFriends
 			{
 				// Saves only the two-letter code at the front of each entry, so every entry must
 				// begin with its code.
-				_reg.setCamerCardLanguage(this.cbxGamerCardLanguage.Items[index].ToString().Substring(0,2));
+				_reg.setGamerCardLanguage(this.cbxGamerCardLanguage.Items[index].ToString().Substring(0,2));
 			}else
 			{
 				// With nothing selected, "EN" is saved as the language.
-				_reg.setCamerCardLanguage("EN");
+				_reg.setGamerCardLanguage("EN");
 			}
 		}
 		

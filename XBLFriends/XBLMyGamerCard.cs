@@ -28,16 +28,16 @@ namespace XBLFriends
     /// </summary>
     public void getMyGamerCard()
     {
-      loadAsync(_hrefMyGamerCardLastGame.Replace("XX", _reg.getCamerCardLanguage()));
+      loadAsync(_hrefMyGamerCardLastGame.Replace("XX", _reg.getGamerCardLanguage()));
     }
 
     private void loadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
     {
       // On any failure or cancellation of the last-game card the plain card is loaded instead; a
       // failed plain card is left as it is.
-      if ((e.Error != null || e.Cancelled) && _pic.ImageLocation.StartsWith(_hrefMyGamerCardLastGame.Replace("XX", _reg.getCamerCardLanguage())))
+      if ((e.Error != null || e.Cancelled) && _pic.ImageLocation.StartsWith(_hrefMyGamerCardLastGame.Replace("XX", _reg.getGamerCardLanguage())))
       {
-        loadAsync(_hrefMyGamerCardDefault.Replace("XX", _reg.getCamerCardLanguage()));
+        loadAsync(_hrefMyGamerCardDefault.Replace("XX", _reg.getGamerCardLanguage()));
       }
     }
 

@@ -100,7 +100,7 @@ namespace XBLFriends
             // Both values come from the cleaned description, so they depend on getDescription and
             // on the br replacement above.
             oFriend.PLAYINGGAME = getPlayingGame(oFriend.DESCRIPTION);
-            oFriend.STATUSINGAME = getStatusIngGame(oFriend.DESCRIPTION);
+            oFriend.STATUSINGAME = getStatusInGame(oFriend.DESCRIPTION);
 
             return oFriend;
         }
@@ -188,9 +188,9 @@ namespace XBLFriends
         /// <summary>
         /// Parse for the way he is playing
         /// </summary>
-        private string getStatusIngGame(string description)
+        private string getStatusInGame(string description)
         {
-            string statusIngame = string.Empty;
+            string statusInGame = string.Empty;
             if (description.Contains(language.PLAYING_GAME))
             {
                 // The in-game status is the second line, up to the first carriage return; a
@@ -198,19 +198,19 @@ namespace XBLFriends
                 int i = description.IndexOf("\n");
                 if (i != -1)
                 {
-                    statusIngame = description.Substring(i + 1);
-                    i = statusIngame.IndexOf('\r');
+                    statusInGame = description.Substring(i + 1);
+                    i = statusInGame.IndexOf('\r');
                     if (i != -1)
-                        statusIngame = statusIngame.Substring(0, i); 
+                        statusInGame = statusInGame.Substring(0, i); 
                 }
             }
 
             // This check sits outside the playing test, so any description that holds the joinable
             // text gets the prefix, giving for example JOINABLE - Solo.
             if (description.Contains(language.JOINABLE))
-                statusIngame = language.JOINABLE + " - " + statusIngame;
+                statusInGame = language.JOINABLE + " - " + statusInGame;
 
-            return statusIngame;
+            return statusInGame;
         }
 
         /// <summary>

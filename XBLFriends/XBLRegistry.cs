@@ -19,7 +19,7 @@ namespace XBLFriends
         private const string POSX = "posx";
         private const string POSY = "posy";
         private const string WIDTH = "width";
-        private const string HEIGTH = "heigth";
+        private const string HEIGHT = "heigth";
         private const string GAMERCARD_LANGUAGE = "gamercard_language";
         private const string EARNOTIFYSOUND = "earnotifysound";
         private const string SEEVISUALNOTIFICATION = "seevisualnotification";
@@ -55,12 +55,12 @@ namespace XBLFriends
         }
         private RegistryKey getConfiguration()
         {
-            RegistryKey sound = _root.OpenSubKey(CONFIGURATION, true);
-            if (sound == null)
+            RegistryKey configuration = _root.OpenSubKey(CONFIGURATION, true);
+            if (configuration == null)
             {
-                sound = _root.CreateSubKey(CONFIGURATION);
+                configuration = _root.CreateSubKey(CONFIGURATION);
             }
-            return sound;
+            return configuration;
         }
         private RegistryKey getOutlook()
         {
@@ -182,20 +182,20 @@ namespace XBLFriends
         }
         public Boolean isStatusNotified(string status)
         {
-            Boolean installedNotified = false;
+            Boolean notified = false;
             Object ob = getNotify().GetValue(status);
             if (ob != null)
             {
                 if (String.Compare(ob.ToString(), "True") == 0)
                 {
-                    installedNotified = true;
+                    notified = true;
                 }
             }
             else if (String.Compare(status, language.GROUP_ONLINE) == 0)
             {
-                installedNotified = true;
+                notified = true;
             }
-            return installedNotified;
+            return notified;
         }
         public void setNotifyStatus(string status, Boolean toNotify)
         {
@@ -296,17 +296,17 @@ namespace XBLFriends
 
             // The 230 by 600 default holds unless both width and height are stored; one value
             // alone is ignored.
-            Size point = new Size(230, 600);
+            Size size = new Size(230, 600);
             Object ox = getConfiguration().GetValue(WIDTH);
-            Object oy = getConfiguration().GetValue(HEIGTH);
+            Object oy = getConfiguration().GetValue(HEIGHT);
 
 
             if ((ox != null) && (oy != null))
             {
-                point.Width = Int16.Parse(ox.ToString());
-                point.Height = Int16.Parse(oy.ToString());
+                size.Width = Int16.Parse(ox.ToString());
+                size.Height = Int16.Parse(oy.ToString());
             }
-            return point;
+            return size;
         }
         public void setSize(Size size)
         {
@@ -314,11 +314,11 @@ namespace XBLFriends
             if ((size.Width >= 0) && (size.Height >= 0))
             {
                 getConfiguration().SetValue(WIDTH, size.Width);
-                getConfiguration().SetValue(HEIGTH, size.Height);
+                getConfiguration().SetValue(HEIGHT, size.Height);
             }
 
         }
-        public string getCamerCardLanguage()
+        public string getGamerCardLanguage()
         {
             string language = String.Empty;
             Object ob = getConfiguration().GetValue(GAMERCARD_LANGUAGE);
@@ -328,7 +328,7 @@ namespace XBLFriends
             }
             return language;
         }
-        public void setCamerCardLanguage(string language)
+        public void setGamerCardLanguage(string language)
         {
             // Stored upper-cased, so the getter returns that form, or an empty string if never
             // set.

@@ -31,7 +31,7 @@ namespace XBLFriends
         /// If this element is present on the compose step, it is treated as a recipient error: its
         /// text is shown and the send stops.
         /// </summary>
-        private const string CONTROL = "editRecipientsControl_cvGamertagTextbox";
+        private const string RECIPIENTERROR = "editRecipientsControl_cvGamertagTextbox";
 
         private WebBrowser _webBrowser;
 
@@ -140,7 +140,7 @@ namespace XBLFriends
             {
                 HtmlElement ele;
 
-                ele = document.GetElementById(CONTROL);
+                ele = document.GetElementById(RECIPIENTERROR);
                 if (ele != null)
                 {
                     // Returns without filling the message; _turn stays 2, so a later load of this

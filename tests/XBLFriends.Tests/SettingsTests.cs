@@ -77,7 +77,7 @@ namespace XBLFriends.Tests
             Assert.Equal(3, reg.getGroupOrder(language.GROUP_OFFLINE));
             Assert.Equal(4, reg.getGroupOrder(language.GROUP_AWAY));
             Assert.False(reg.getGroupByStatus());
-            Assert.Equal("FR", reg.getCamerCardLanguage());
+            Assert.Equal("FR", reg.getGamerCardLanguage());
             Assert.False(reg.getEarNotifySound());
             Assert.False(reg.isToolTipNotification());
 
