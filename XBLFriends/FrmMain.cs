@@ -32,20 +32,20 @@ namespace XBLFriends
         private ToolStripMenuItem deleteToolStripMenuItem;
         private ToolStripMenuItem addToolStripMenuItem;
         private ToolStripMenuItem retractToolStripMenuItem;
-        private Panel panel1;
+        private Panel panelMessages;
         private LinkLabel linkSeeYourMessages;
         private ToolStripMenuItem acceptToolStripMenuItem;
         private ToolStripMenuItem soundToolStripMenuItem;
         private MenuStrip menuStrip;
-        private ToolStripMenuItem mENUToolStripMenuItem;
-        private ToolStripMenuItem cHANGEUSERToolStripMenuItem;
-        private ToolStripMenuItem oPTIONSToolStripMenuItem;
+        private ToolStripMenuItem menuToolStripMenuItem;
+        private ToolStripMenuItem changeUserToolStripMenuItem;
+        private ToolStripMenuItem optionsToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
-        private ToolStripMenuItem eXITToolStripMenuItem1;
-        private ToolStripMenuItem toolStripMenuItem1;
-        private ToolStripMenuItem aBOUTToolStripMenuItem;
-        private ToolStripMenuItem toolStripMenuItem2;
-        private ToolStripMenuItem toolStripMenuItemREFRESH_MYGAMERCARD;
+        private ToolStripMenuItem menuExitToolStripMenuItem;
+        private ToolStripMenuItem helpToolStripMenuItem;
+        private ToolStripMenuItem aboutToolStripMenuItem;
+        private ToolStripMenuItem seeMyGamerCardToolStripMenuItem;
+        private ToolStripMenuItem refreshMyGamerCardToolStripMenuItem;
         private TreeView treeView;
         private ImageList treeViewImageList;
         private ToolStripMenuItem compareToolStripMenuItem;
@@ -77,23 +77,23 @@ namespace XBLFriends
             this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.timer = new System.Windows.Forms.Timer(this.components);
             this.picMyGamerCard = new System.Windows.Forms.PictureBox();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.panelMessages = new System.Windows.Forms.Panel();
             this.linkSeeYourMessages = new System.Windows.Forms.LinkLabel();
             this.menuStrip = new System.Windows.Forms.MenuStrip();
-            this.mENUToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItemREFRESH_MYGAMERCARD = new System.Windows.Forms.ToolStripMenuItem();
-            this.cHANGEUSERToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.oPTIONSToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.seeMyGamerCardToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.refreshMyGamerCardToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.changeUserToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.eXITToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.aBOUTToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuExitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.treeView = new System.Windows.Forms.TreeView();
             this.treeViewImageList = new System.Windows.Forms.ImageList(this.components);
             this.treeViewContextMenuStrip.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.picMyGamerCard)).BeginInit();
-            this.panel1.SuspendLayout();
+            this.panelMessages.SuspendLayout();
             this.menuStrip.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -221,17 +221,17 @@ namespace XBLFriends
             this.picMyGamerCard.TabStop = false;
             this.picMyGamerCard.MouseClick += new System.Windows.Forms.MouseEventHandler(this.picMyGamerCard_MouseClick);
             // 
-            // panel1
+            // panelMessages
             // 
-            this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.panelMessages.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.panel1.BackColor = System.Drawing.SystemColors.Window;
-            this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel1.Controls.Add(this.linkSeeYourMessages);
-            this.panel1.Location = new System.Drawing.Point(11, 168);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(200, 22);
-            this.panel1.TabIndex = 2;
+            this.panelMessages.BackColor = System.Drawing.SystemColors.Window;
+            this.panelMessages.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelMessages.Controls.Add(this.linkSeeYourMessages);
+            this.panelMessages.Location = new System.Drawing.Point(11, 168);
+            this.panelMessages.Name = "panelMessages";
+            this.panelMessages.Size = new System.Drawing.Size(200, 22);
+            this.panelMessages.TabIndex = 2;
             // 
             // linkSeeYourMessages
             // 
@@ -246,100 +246,100 @@ namespace XBLFriends
             this.linkSeeYourMessages.TabStop = true;
             this.linkSeeYourMessages.Text = "See your messages";
             this.linkSeeYourMessages.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.linkSeeYourMessages.Click += new System.EventHandler(this.seeYourMessagesClick2);
+            this.linkSeeYourMessages.Click += new System.EventHandler(this.seeYourMessagesLinkClick);
             // 
             // menuStrip
             // 
             this.menuStrip.BackColor = System.Drawing.Color.Transparent;
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.mENUToolStripMenuItem,
-            this.toolStripMenuItem1});
+            this.menuToolStripMenuItem,
+            this.helpToolStripMenuItem});
             this.menuStrip.Location = new System.Drawing.Point(0, 0);
             this.menuStrip.Name = "menuStrip";
             this.menuStrip.Size = new System.Drawing.Size(222, 24);
             this.menuStrip.TabIndex = 3;
             // 
-            // mENUToolStripMenuItem
+            // menuToolStripMenuItem
             // 
-            this.mENUToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem2,
-            this.toolStripMenuItemREFRESH_MYGAMERCARD,
-            this.cHANGEUSERToolStripMenuItem,
-            this.oPTIONSToolStripMenuItem,
+            this.menuToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.seeMyGamerCardToolStripMenuItem,
+            this.refreshMyGamerCardToolStripMenuItem,
+            this.changeUserToolStripMenuItem,
+            this.optionsToolStripMenuItem,
             this.toolStripSeparator1,
-            this.eXITToolStripMenuItem1});
-            this.mENUToolStripMenuItem.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.mENUToolStripMenuItem.Name = "mENUToolStripMenuItem";
-            this.mENUToolStripMenuItem.Size = new System.Drawing.Size(57, 20);
-            this.mENUToolStripMenuItem.Text = "MENU";
+            this.menuExitToolStripMenuItem});
+            this.menuToolStripMenuItem.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.menuToolStripMenuItem.Name = "menuToolStripMenuItem";
+            this.menuToolStripMenuItem.Size = new System.Drawing.Size(57, 20);
+            this.menuToolStripMenuItem.Text = "MENU";
             // 
-            // toolStripMenuItem2
+            // seeMyGamerCardToolStripMenuItem
             // 
-            this.toolStripMenuItem2.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.toolStripMenuItem2.Image = global::XBLFriends.Properties.Resources.user;
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new System.Drawing.Size(209, 22);
-            this.toolStripMenuItem2.Text = "SEE_MY_GAMERCARD";
-            this.toolStripMenuItem2.Click += new System.EventHandler(this.seeMyGamerCard_Click);
+            this.seeMyGamerCardToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.seeMyGamerCardToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.user;
+            this.seeMyGamerCardToolStripMenuItem.Name = "seeMyGamerCardToolStripMenuItem";
+            this.seeMyGamerCardToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
+            this.seeMyGamerCardToolStripMenuItem.Text = "SEE_MY_GAMERCARD";
+            this.seeMyGamerCardToolStripMenuItem.Click += new System.EventHandler(this.seeMyGamerCard_Click);
             // 
-            // toolStripMenuItemREFRESH_MYGAMERCARD
+            // refreshMyGamerCardToolStripMenuItem
             // 
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Font = new System.Drawing.Font("Arial", 8.25F);
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Image = global::XBLFriends.Properties.Resources.send;
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Name = "toolStripMenuItemREFRESH_MYGAMERCARD";
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Size = new System.Drawing.Size(209, 22);
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Text = "REFRESH_MYGAMERCARD";
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Click += new System.EventHandler(this.toolStripMenuItemREFRESH_MYGAMERCARD_Click);
+            this.refreshMyGamerCardToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F);
+            this.refreshMyGamerCardToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.send;
+            this.refreshMyGamerCardToolStripMenuItem.Name = "refreshMyGamerCardToolStripMenuItem";
+            this.refreshMyGamerCardToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
+            this.refreshMyGamerCardToolStripMenuItem.Text = "REFRESH_MYGAMERCARD";
+            this.refreshMyGamerCardToolStripMenuItem.Click += new System.EventHandler(this.refreshMyGamerCardToolStripMenuItem_Click);
             // 
-            // cHANGEUSERToolStripMenuItem
+            // changeUserToolStripMenuItem
             // 
-            this.cHANGEUSERToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.cHANGEUSERToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.delete;
-            this.cHANGEUSERToolStripMenuItem.Name = "cHANGEUSERToolStripMenuItem";
-            this.cHANGEUSERToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
-            this.cHANGEUSERToolStripMenuItem.Text = "CHANGE_USER";
-            this.cHANGEUSERToolStripMenuItem.Click += new System.EventHandler(this.changeUser_Click);
+            this.changeUserToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.changeUserToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.delete;
+            this.changeUserToolStripMenuItem.Name = "changeUserToolStripMenuItem";
+            this.changeUserToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
+            this.changeUserToolStripMenuItem.Text = "CHANGE_USER";
+            this.changeUserToolStripMenuItem.Click += new System.EventHandler(this.changeUser_Click);
             // 
-            // oPTIONSToolStripMenuItem
+            // optionsToolStripMenuItem
             // 
-            this.oPTIONSToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.oPTIONSToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.sound;
-            this.oPTIONSToolStripMenuItem.Name = "oPTIONSToolStripMenuItem";
-            this.oPTIONSToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
-            this.oPTIONSToolStripMenuItem.Text = "OPTIONS";
-            this.oPTIONSToolStripMenuItem.Click += new System.EventHandler(this.confClick);
+            this.optionsToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.optionsToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.sound;
+            this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
+            this.optionsToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
+            this.optionsToolStripMenuItem.Text = "OPTIONS";
+            this.optionsToolStripMenuItem.Click += new System.EventHandler(this.confClick);
             // 
             // toolStripSeparator1
             // 
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(206, 6);
             // 
-            // eXITToolStripMenuItem1
+            // menuExitToolStripMenuItem
             // 
-            this.eXITToolStripMenuItem1.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.eXITToolStripMenuItem1.Image = global::XBLFriends.Properties.Resources.offline;
-            this.eXITToolStripMenuItem1.Name = "eXITToolStripMenuItem1";
-            this.eXITToolStripMenuItem1.Size = new System.Drawing.Size(209, 22);
-            this.eXITToolStripMenuItem1.Text = "EXIT";
-            this.eXITToolStripMenuItem1.Click += new System.EventHandler(this.exitClick);
+            this.menuExitToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.menuExitToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.offline;
+            this.menuExitToolStripMenuItem.Name = "menuExitToolStripMenuItem";
+            this.menuExitToolStripMenuItem.Size = new System.Drawing.Size(209, 22);
+            this.menuExitToolStripMenuItem.Text = "EXIT";
+            this.menuExitToolStripMenuItem.Click += new System.EventHandler(this.exitClick);
             // 
-            // toolStripMenuItem1
+            // helpToolStripMenuItem
             // 
-            this.toolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aBOUTToolStripMenuItem});
-            this.toolStripMenuItem1.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(28, 20);
-            this.toolStripMenuItem1.Text = "?";
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.aboutToolStripMenuItem});
+            this.helpToolStripMenuItem.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(28, 20);
+            this.helpToolStripMenuItem.Text = "?";
             // 
-            // aBOUTToolStripMenuItem
+            // aboutToolStripMenuItem
             // 
-            this.aBOUTToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.aBOUTToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.group;
-            this.aBOUTToolStripMenuItem.Name = "aBOUTToolStripMenuItem";
-            this.aBOUTToolStripMenuItem.Size = new System.Drawing.Size(111, 22);
-            this.aBOUTToolStripMenuItem.Text = "ABOUT";
-            this.aBOUTToolStripMenuItem.Click += new System.EventHandler(this.aboutClick);
+            this.aboutToolStripMenuItem.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.aboutToolStripMenuItem.Image = global::XBLFriends.Properties.Resources.group;
+            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(111, 22);
+            this.aboutToolStripMenuItem.Text = "ABOUT";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutClick);
             // 
             // treeView
             // 
@@ -377,7 +377,7 @@ namespace XBLFriends
             this.Controls.Add(this.treeView);
             this.Controls.Add(this.menuStrip);
             this.Controls.Add(this.picMyGamerCard);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.panelMessages);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MainMenuStrip = this.menuStrip;
             this.MaximumSize = new System.Drawing.Size(400, 1000);
@@ -389,7 +389,7 @@ namespace XBLFriends
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmMain_FormClosing);
             this.treeViewContextMenuStrip.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.picMyGamerCard)).EndInit();
-            this.panel1.ResumeLayout(false);
+            this.panelMessages.ResumeLayout(false);
             this.menuStrip.ResumeLayout(false);
             this.menuStrip.PerformLayout();
             this.ResumeLayout(false);
@@ -484,7 +484,7 @@ namespace XBLFriends
             this.timerFriends_Tick(sender, e);
             // Forces the first friends and message refresh now; otherwise the list and unread
             // count would stay empty until the first timer tick, 60000 ms (one minute) later.
-            this.toolStripMenuItemREFRESH_MYGAMERCARD_Click(sender, e);
+            this.refreshMyGamerCardToolStripMenuItem_Click(sender, e);
         }
 
         private void timerFriends_Tick(object sender, EventArgs e)
@@ -505,7 +505,7 @@ namespace XBLFriends
             _tMessages.Start();
         }
 
-        private void toolStripMenuItemREFRESH_MYGAMERCARD_Click(object sender, EventArgs e)
+        private void refreshMyGamerCardToolStripMenuItem_Click(object sender, EventArgs e)
         {
             _tGamerCard = new Thread(threadGetMyGamerCard);
             _tGamerCard.Name = "GAMERCARD";
@@ -624,7 +624,7 @@ namespace XBLFriends
             addFriend(false);
         }
 
-        private void addFriendClick2(object sender, EventArgs e)
+        private void addFriendTrayClick(object sender, EventArgs e)
         {
             addFriend(true);
         }
@@ -673,7 +673,7 @@ namespace XBLFriends
             seeYourMessages(sender, e, true);
         }
 
-        private void seeYourMessagesClick2(object sender, EventArgs e)
+        private void seeYourMessagesLinkClick(object sender, EventArgs e)
         {
             // main click
             seeYourMessages(sender, e, false);
@@ -978,7 +978,7 @@ namespace XBLFriends
 
             cMenu.Items.Add(language.SEE_MY_MESSAGES, null, new EventHandler(seeYourMessagesClick));
             cMenu.Items.Add(language.SEND_A_MESSAGE, null, new EventHandler(sendAMessage));
-            cMenu.Items.Add(language.ADD_A_FRIEND, null, new EventHandler(addFriendClick2));
+            cMenu.Items.Add(language.ADD_A_FRIEND, null, new EventHandler(addFriendTrayClick));
             cMenu.Items.Add(language.OPTIONS, null, new EventHandler(confClick));
             cMenu.Items.Add(language.ABOUT, null, new EventHandler(aboutClick));
             cMenu.Items.Add(language.EXIT, null, new EventHandler(exitClick));
@@ -997,14 +997,14 @@ namespace XBLFriends
 
         private void addMenuItems(MenuStrip mnu)
         {
-            this.mENUToolStripMenuItem.Text = language.MENU;
-            this.toolStripMenuItem2.Text = language.SEE_MY_GAMERCARD;
-            this.cHANGEUSERToolStripMenuItem.Text = language.CHANGE_USER;
-            this.oPTIONSToolStripMenuItem.Text = language.OPTIONS;
-            this.eXITToolStripMenuItem1.Text = language.EXIT;
-            this.toolStripMenuItemREFRESH_MYGAMERCARD.Text = language.REFRESH_MYGAMERCARD;
-            this.toolStripMenuItem1.Text = "?";
-            this.aBOUTToolStripMenuItem.Text = language.ABOUT;
+            this.menuToolStripMenuItem.Text = language.MENU;
+            this.seeMyGamerCardToolStripMenuItem.Text = language.SEE_MY_GAMERCARD;
+            this.changeUserToolStripMenuItem.Text = language.CHANGE_USER;
+            this.optionsToolStripMenuItem.Text = language.OPTIONS;
+            this.menuExitToolStripMenuItem.Text = language.EXIT;
+            this.refreshMyGamerCardToolStripMenuItem.Text = language.REFRESH_MYGAMERCARD;
+            this.helpToolStripMenuItem.Text = "?";
+            this.aboutToolStripMenuItem.Text = language.ABOUT;
         }
 
         private void saveTreeNodesState()

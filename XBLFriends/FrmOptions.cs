@@ -28,7 +28,7 @@ namespace XBLFriends
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmOptions));
-			this.button1 = new System.Windows.Forms.Button();
+			this.buttonOk = new System.Windows.Forms.Button();
 			this.groupBoxNotification = new System.Windows.Forms.GroupBox();
 			this.textBoxNotification = new System.Windows.Forms.TextBox();
 			this.textBoxNoNotification = new System.Windows.Forms.TextBox();
@@ -36,13 +36,13 @@ namespace XBLFriends
 			this.buttonNoNotification = new System.Windows.Forms.Button();
 			this.buttonNotification = new System.Windows.Forms.Button();
 			this.listViewNoNotification = new System.Windows.Forms.ListView();
-			this.button2 = new System.Windows.Forms.Button();
+			this.buttonCancel = new System.Windows.Forms.Button();
 			this.groupBoxGroupsOrder = new System.Windows.Forms.GroupBox();
-			this.button4 = new System.Windows.Forms.Button();
-			this.button3 = new System.Windows.Forms.Button();
+			this.buttonDown = new System.Windows.Forms.Button();
+			this.buttonUp = new System.Windows.Forms.Button();
 			this.listViewGroupOrder = new System.Windows.Forms.ListView();
-			this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
-			this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
+			this.columnHeaderOrder = new System.Windows.Forms.ColumnHeader();
+			this.columnHeaderGroup = new System.Windows.Forms.ColumnHeader();
 			this.groupBoxGroupOrGame = new System.Windows.Forms.GroupBox();
 			this.radioButtonByGame = new System.Windows.Forms.RadioButton();
 			this.radioButtonByStatus = new System.Windows.Forms.RadioButton();
@@ -62,15 +62,15 @@ namespace XBLFriends
 			this.groupBoxVisualTypeNotification.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// button1
+			// buttonOk
 			// 
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button1.Location = new System.Drawing.Point(113, 616);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(75, 23);
-			this.button1.TabIndex = 4;
-			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.buttonOk.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.buttonOk.Location = new System.Drawing.Point(113, 616);
+			this.buttonOk.Name = "buttonOk";
+			this.buttonOk.Size = new System.Drawing.Size(75, 23);
+			this.buttonOk.TabIndex = 4;
+			this.buttonOk.UseVisualStyleBackColor = true;
+			this.buttonOk.Click += new System.EventHandler(this.buttonOk_Click);
 			// 
 			// groupBoxNotification
 			// 
@@ -164,21 +164,21 @@ namespace XBLFriends
 			this.listViewNoNotification.UseCompatibleStateImageBehavior = false;
 			this.listViewNoNotification.View = System.Windows.Forms.View.List;
 			// 
-			// button2
+			// buttonCancel
 			// 
-			this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.button2.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button2.Location = new System.Drawing.Point(194, 616);
-			this.button2.Name = "button2";
-			this.button2.Size = new System.Drawing.Size(75, 23);
-			this.button2.TabIndex = 6;
-			this.button2.UseVisualStyleBackColor = true;
+			this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.buttonCancel.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.buttonCancel.Location = new System.Drawing.Point(194, 616);
+			this.buttonCancel.Name = "buttonCancel";
+			this.buttonCancel.Size = new System.Drawing.Size(75, 23);
+			this.buttonCancel.TabIndex = 6;
+			this.buttonCancel.UseVisualStyleBackColor = true;
 			// 
 			// groupBoxGroupsOrder
 			// 
 			this.groupBoxGroupsOrder.BackColor = System.Drawing.SystemColors.Window;
-			this.groupBoxGroupsOrder.Controls.Add(this.button4);
-			this.groupBoxGroupsOrder.Controls.Add(this.button3);
+			this.groupBoxGroupsOrder.Controls.Add(this.buttonDown);
+			this.groupBoxGroupsOrder.Controls.Add(this.buttonUp);
 			this.groupBoxGroupsOrder.Controls.Add(this.listViewGroupOrder);
 			this.groupBoxGroupsOrder.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.groupBoxGroupsOrder.Location = new System.Drawing.Point(12, 210);
@@ -187,31 +187,31 @@ namespace XBLFriends
 			this.groupBoxGroupsOrder.TabIndex = 7;
 			this.groupBoxGroupsOrder.TabStop = false;
 			// 
-			// button4
+			// buttonDown
 			// 
-			this.button4.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button4.Location = new System.Drawing.Point(174, 82);
-			this.button4.Name = "button4";
-			this.button4.Size = new System.Drawing.Size(75, 23);
-			this.button4.TabIndex = 8;
-			this.button4.UseVisualStyleBackColor = true;
-			this.button4.Click += new System.EventHandler(this.button4_Click);
+			this.buttonDown.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.buttonDown.Location = new System.Drawing.Point(174, 82);
+			this.buttonDown.Name = "buttonDown";
+			this.buttonDown.Size = new System.Drawing.Size(75, 23);
+			this.buttonDown.TabIndex = 8;
+			this.buttonDown.UseVisualStyleBackColor = true;
+			this.buttonDown.Click += new System.EventHandler(this.buttonDown_Click);
 			// 
-			// button3
+			// buttonUp
 			// 
-			this.button3.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button3.Location = new System.Drawing.Point(175, 19);
-			this.button3.Name = "button3";
-			this.button3.Size = new System.Drawing.Size(75, 23);
-			this.button3.TabIndex = 5;
-			this.button3.UseVisualStyleBackColor = true;
-			this.button3.Click += new System.EventHandler(this.button3_Click);
+			this.buttonUp.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.buttonUp.Location = new System.Drawing.Point(175, 19);
+			this.buttonUp.Name = "buttonUp";
+			this.buttonUp.Size = new System.Drawing.Size(75, 23);
+			this.buttonUp.TabIndex = 5;
+			this.buttonUp.UseVisualStyleBackColor = true;
+			this.buttonUp.Click += new System.EventHandler(this.buttonUp_Click);
 			// 
 			// listViewGroupOrder
 			// 
 			this.listViewGroupOrder.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-			this.columnHeader1,
-			this.columnHeader2});
+			this.columnHeaderOrder,
+			this.columnHeaderGroup});
 			this.listViewGroupOrder.FullRowSelect = true;
 			this.listViewGroupOrder.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
 			this.listViewGroupOrder.HideSelection = false;
@@ -225,13 +225,13 @@ namespace XBLFriends
 			this.listViewGroupOrder.UseCompatibleStateImageBehavior = false;
 			this.listViewGroupOrder.View = System.Windows.Forms.View.Details;
 			// 
-			// columnHeader1
+			// columnHeaderOrder
 			// 
-			this.columnHeader1.Width = 37;
+			this.columnHeaderOrder.Width = 37;
 			// 
-			// columnHeader2
+			// columnHeaderGroup
 			// 
-			this.columnHeader2.Width = 103;
+			this.columnHeaderGroup.Width = 103;
 			// 
 			// groupBoxGroupOrGame
 			// 
@@ -380,9 +380,9 @@ namespace XBLFriends
 			this.Controls.Add(this.groupBoxGamerCardLanguage);
 			this.Controls.Add(this.groupBoxGroupOrGame);
 			this.Controls.Add(this.groupBoxGroupsOrder);
-			this.Controls.Add(this.button2);
+			this.Controls.Add(this.buttonCancel);
 			this.Controls.Add(this.groupBoxNotification);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.buttonOk);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
@@ -417,10 +417,10 @@ namespace XBLFriends
 			// The captions come from the language strings rather than the designer, so the form
 			// follows the current language.
 			this.Text = language.OPTIONS;
-			button1.Text = language.OK;
-			button2.Text = language.CANCEL;
-			button3.Text = language.UP;
-			button4.Text = language.DOWN;
+			buttonOk.Text = language.OK;
+			buttonCancel.Text = language.CANCEL;
+			buttonUp.Text = language.UP;
+			buttonDown.Text = language.DOWN;
 			groupBoxNotification.Text = language.CHOOSE_NOTIFY_GROUPS;
 			groupBoxGroupsOrder.Text = language.CHOOSE_ORDER_GROUPS;
 			textBoxNoNotification.Text = language.GROUPS_WITH_NO_NOTIFY;
@@ -440,7 +440,7 @@ namespace XBLFriends
 		}
 		
 		/// <summary>
-		/// The group order list must be filled here, because setgrouporder saves whatever rows it
+		/// The group order list must be filled here, because setGroupOrder saves whatever rows it
 		/// holds.
 		/// </summary>
 		private void getConfig()
@@ -539,7 +539,7 @@ namespace XBLFriends
 		/// DialogResult is set only after save, so the dialog closes with OK only once the settings
 		/// are written.
 		/// </summary>
-		void button1_Click(object sender, EventArgs e)
+		void buttonOk_Click(object sender, EventArgs e)
 		{
 			save();
 			this.DialogResult = DialogResult.OK;
@@ -548,7 +548,7 @@ namespace XBLFriends
 		private void save()
 		{
 			setNotifyGroups();
-			setgrouporder();
+			setGroupOrder();
 			setGroupByStatus();
 			setGamerCardLanguage();
 			setNotification();
@@ -569,7 +569,7 @@ namespace XBLFriends
 			}
 		}
 
-		private void setgrouporder()
+		private void setGroupOrder()
 		{
 			foreach(ListViewItem l in this.listViewGroupOrder.Items)
 			{
@@ -620,7 +620,7 @@ namespace XBLFriends
 			this.listViewGroupOrder.Sort();
 		}
 		
-		void button3_Click(object sender, EventArgs e)
+		void buttonUp_Click(object sender, EventArgs e)
 		{
 			//UP
 			if(this.listViewGroupOrder.SelectedItems.Count == 1)
@@ -640,7 +640,7 @@ namespace XBLFriends
 			}
 		}
 
-		void button4_Click(object sender, EventArgs e)
+		void buttonDown_Click(object sender, EventArgs e)
 		{
 			//DOWN
 			if(this.listViewGroupOrder.SelectedItems.Count == 1)
@@ -731,7 +731,7 @@ namespace XBLFriends
 			_reg.setToolTipNotification(this.radioButtonToolTip.Checked);
 		}
 		
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button buttonOk;
 		private System.Windows.Forms.GroupBox groupBoxNotification;
 		private System.Windows.Forms.ListView listViewNotification;
 		private System.Windows.Forms.Button buttonNoNotification;
@@ -739,13 +739,13 @@ namespace XBLFriends
 		private System.Windows.Forms.ListView listViewNoNotification;
 		private System.Windows.Forms.TextBox textBoxNotification;
 		private System.Windows.Forms.TextBox textBoxNoNotification;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button buttonCancel;
 		private System.Windows.Forms.GroupBox groupBoxGroupsOrder;
 		private System.Windows.Forms.ListView listViewGroupOrder;
-		private System.Windows.Forms.Button button4;
-		private System.Windows.Forms.Button button3;
-		private System.Windows.Forms.ColumnHeader columnHeader1;
-		private System.Windows.Forms.ColumnHeader columnHeader2;
+		private System.Windows.Forms.Button buttonDown;
+		private System.Windows.Forms.Button buttonUp;
+		private System.Windows.Forms.ColumnHeader columnHeaderOrder;
+		private System.Windows.Forms.ColumnHeader columnHeaderGroup;
 		private System.Windows.Forms.GroupBox groupBoxGroupOrGame;
 		private System.Windows.Forms.RadioButton radioButtonByGame;
 		private System.Windows.Forms.RadioButton radioButtonByStatus;

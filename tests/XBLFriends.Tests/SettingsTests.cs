@@ -63,12 +63,12 @@ namespace XBLFriends.Tests
                 control<Button>(options, "buttonNotification").PerformClick();
                 var order = control<ListView>(options, "listViewGroupOrder");
                 order.Items[4].Selected = true;
-                control<Button>(options, "button3").PerformClick();
+                control<Button>(options, "buttonUp").PerformClick();
                 control<RadioButton>(options, "radioButtonByGame").Checked = true;
                 control<ComboBox>(options, "cbxGamerCardLanguage").SelectedIndex = 7;
                 control<CheckBox>(options, "checkBoxNotifySound").Checked = false;
                 control<RadioButton>(options, "radioButtonPopUp").Checked = true;
-                control<Button>(options, "button1").PerformClick();
+                control<Button>(options, "buttonOk").PerformClick();
                 Assert.Equal(DialogResult.OK, options.DialogResult);
             }
 
