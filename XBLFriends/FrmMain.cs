@@ -435,7 +435,7 @@ namespace XBLFriends
 
             // An optional background.jpg next to the executable becomes the form background; a
             // missing or unreadable file leaves the default background.
-            string fileName = System.Windows.Forms.Application.StartupPath + "\\" + "background.jpg";
+            string fileName = System.Windows.Forms.Application.StartupPath + "\\" + XBLConst.BACKGROUND_IMAGE;
             if (File.Exists(fileName))
             {
                 try
@@ -531,18 +531,17 @@ namespace XBLFriends
 
         private void treeView_Click(object sender, EventArgs e)
         {
-            // The indexes follow the order of items added to treeViewContextMenuStrip in
-            // InitializeComponent (0 gamercard, 1 send, 2 compare, 3 add, 4 delete, 5 accept, 6
-            // retract, 7 sound, 8 exit); reordering those items breaks this method.
-            this.treeViewContextMenuStrip.Items[0].Enabled = false;
-            this.treeViewContextMenuStrip.Items[1].Enabled = false;
-            this.treeViewContextMenuStrip.Items[2].Enabled = false;
-            this.treeViewContextMenuStrip.Items[5].Enabled = false;
-            this.treeViewContextMenuStrip.Items[6].Enabled = false;
-            this.treeViewContextMenuStrip.Items[3].Enabled = false;
-            this.treeViewContextMenuStrip.Items[4].Enabled = false;
-            this.treeViewContextMenuStrip.Items[7].Enabled = false;
-            this.treeViewContextMenuStrip.Items[8].Enabled = true;
+            // The XBLConst indexes follow the order of items added to treeViewContextMenuStrip in
+            // InitializeComponent; reordering those items breaks this method.
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SEE_GAMERCARD].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SEND_MESSAGE].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_COMPARE_ME].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_ACCEPT].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_RETRACT].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_ADD_FRIEND].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_DELETE_FRIEND].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SOUND].Enabled = false;
+            this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_EXIT].Enabled = true;
 
             TreeNode node = treeView.SelectedNode;
             // Only child nodes (friends) enable the per-friend actions; group nodes at the root
@@ -554,19 +553,19 @@ namespace XBLFriends
                 // localized group name used as the node Name.
                 if (string.Compare(node.Parent.Name, language.GROUP_WAITING) == 0)
                 {
-                    this.treeViewContextMenuStrip.Items[5].Enabled = true; // accept friend
-                    this.treeViewContextMenuStrip.Items[6].Enabled = true; // retract friend
+                    this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_ACCEPT].Enabled = true;
+                    this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_RETRACT].Enabled = true;
                 }
-                this.treeViewContextMenuStrip.Items[0].Enabled = true; // see game card
-                this.treeViewContextMenuStrip.Items[1].Enabled = true; // send msg
-                this.treeViewContextMenuStrip.Items[2].Enabled = true; // compare me
-                this.treeViewContextMenuStrip.Items[4].Enabled = true; // delete friend
-                this.treeViewContextMenuStrip.Items[7].Enabled = true; // sound
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SEE_GAMERCARD].Enabled = true;
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SEND_MESSAGE].Enabled = true;
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_COMPARE_ME].Enabled = true;
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_DELETE_FRIEND].Enabled = true;
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_SOUND].Enabled = true;
             }
 
             // Adding a friend needs a signed-in gamertag, whatever node is selected.
             if (!string.IsNullOrEmpty(_myGamerTag.GAMERTAG))
-                this.treeViewContextMenuStrip.Items[3].Enabled = true; // add a friend
+                this.treeViewContextMenuStrip.Items[XBLConst.CONTEXT_MENU_LIST_ADD_FRIEND].Enabled = true;
         }
 
         private void exitClick(object sender, EventArgs e)
@@ -984,13 +983,13 @@ namespace XBLFriends
             cMenu.Items.Add(language.EXIT, null, new EventHandler(exitClick));
             // The version item is only a disabled label; the other items keep the order in which
             // they were added.
-            cMenu.Items[0].Enabled = false;
-            cMenu.Items[1].Enabled = true;
-            cMenu.Items[2].Enabled = true;
-            cMenu.Items[3].Enabled = true;
-            cMenu.Items[4].Enabled = true;
-            cMenu.Items[5].Enabled = true;
-            cMenu.Items[6].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_XBLFRIENDS].Enabled = false;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_VIEW_MESSAGES].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_SEND_MESSAGE].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_ADD_FRIEND].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_CONFIGURATION].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_ABOUT].Enabled = true;
+            cMenu.Items[XBLConst.CONTEXT_MENU_ICON_EXIT].Enabled = true;
             cMenu.ShowImageMargin = false;
             nIcon.ContextMenuStrip = cMenu;
         }

@@ -123,7 +123,7 @@ namespace XBLFriends
         {
             // The bundled online.wav is saved as an empty string, so the stored value stays empty
             // for the default sound even if the install folder moves.
-            if (String.Compare(sound, Application.StartupPath + "\\online.wav", true) == 0)
+            if (String.Compare(sound, Application.StartupPath + "\\" + XBLConst.SOUND_ONLINE, true) == 0)
             {
                 sound = String.Empty;
             }
@@ -162,15 +162,15 @@ namespace XBLFriends
             }
             else if (Application.CurrentCulture.IetfLanguageTag.StartsWith("fr"))
             {
-                language = "fr-FR";
+                language = XBLLanguage.LANGUAGE_FRENCH;
             }
             else if (Application.CurrentCulture.IetfLanguageTag.StartsWith("de"))
             {
-                language = "de-DE";
+                language = XBLLanguage.LANGUAGE_GERMAN;
             }
             else
             {
-                language = "en-US";
+                language = XBLLanguage.LANGUAGE_ENGLISH;
             }
             return language;
         }

@@ -211,7 +211,7 @@ namespace XBLFriends
 
             string text = language.SEE_MY_MESSAGES + " (" + nonRead.ToString() + "/" + total.ToString() + ")";
             _link.Text = text;
-            _icon.ContextMenuStrip.Items[1].Text = text;
+            _icon.ContextMenuStrip.Items[XBLConst.CONTEXT_MENU_ICON_VIEW_MESSAGES].Text = text;
 
         }
 
