@@ -30,8 +30,6 @@ namespace XBLFriends
                     toMinimize = true;
             }
 
-            Application.EnableVisualStyles();
-
             Application.DoEvents();
             // Runs the message loop until FrmMain closes.
             Application.Run(new FrmMain(toMinimize));

@@ -294,7 +294,7 @@ namespace XBLFriends
               if (!String.IsNullOrEmpty(gameTileUri))
               {
                 var uri = new Uri(gameTileUri);
-                var lastSegment = uri.Segments[uri.Segments.Length - 1].ToString();
+                var lastSegment = uri.Segments[uri.Segments.Length - 1];
                 var fileInfo = new FileInfo(PATHGAMETILES + lastSegment);
 
                 Bitmap bmp = null;

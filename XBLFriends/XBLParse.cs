@@ -216,10 +216,8 @@ namespace XBLFriends
         /// <summary>
         /// Parse description to remove html tags
         /// </summary>
-        private string getDescription(string fullDescription)
+        private string getDescription(string description)
         {
-            string description = fullDescription;
-
             // ************ Controle de description avec lien html
             int iStartDescription = description.IndexOf("<");
 

@@ -92,8 +92,7 @@ namespace XBLFriends
             HtmlDocument document = this._webBrowser.Document;
             if (_turn == 0)
             {
-                HtmlElement ele;
-                ele = document.GetElementById(GAMERTAGTEXTBOX);
+                HtmlElement ele = document.GetElementById(GAMERTAGTEXTBOX);
                 if (ele != null)
                 {
                     // For "a;b", the first load fills "b" and getNextFriend leaves _turn at 0. The
@@ -120,9 +119,7 @@ namespace XBLFriends
             }
             else if (_turn == 1)
             {
-                HtmlElement ele;
-
-                ele = document.GetElementById(COMPOSEMESSAGEBUTTON);
+                HtmlElement ele = document.GetElementById(COMPOSEMESSAGEBUTTON);
                 if (ele != null)
                 {
                     // _turn advances before the click because the click's page load re-enters this
@@ -138,9 +135,7 @@ namespace XBLFriends
             }
             else if (_turn == 2)
             {
-                HtmlElement ele;
-
-                ele = document.GetElementById(RECIPIENTERROR);
+                HtmlElement ele = document.GetElementById(RECIPIENTERROR);
                 if (ele != null)
                 {
                     // Returns without filling the message; _turn stays 2, so a later load of this
@@ -173,9 +168,7 @@ namespace XBLFriends
             }
             else if (_turn == 3)
             {
-                HtmlElement ele;
-
-                ele = document.GetElementById(SENDMSGSTATUSPANEL);
+                HtmlElement ele = document.GetElementById(SENDMSGSTATUSPANEL);
                 if (ele != null)
                 {
                     // The status panel's text is shown as the outcome of the send; _turn is left

@@ -163,7 +163,7 @@ namespace XBLFriends
         private void webBrowserDocumentCompleted(object sender, EventArgs e)
         {
             // No operation runs when no document is loaded.
-            HtmlDocument document = _webBrowser.Document as HtmlDocument;
+            HtmlDocument document = _webBrowser.Document;
             if (document != null)
             {
                 // Only one operation is handled per load, in the order count, list, body, delete.
@@ -253,7 +253,7 @@ namespace XBLFriends
                         XBLMessage oMsg = new XBLMessage();
 
                         //recuperation du numéro du message
-                        oMsg.NUMBER = (int)short.Parse(getData(toParse, "mx=", "\"", ref iOffset));
+                        oMsg.NUMBER = short.Parse(getData(toParse, "mx=", "\"", ref iOffset));
                         // Resumes after the closing quote of the mx value, so the next text
                         // between > and < is the sender name.
                         oMsg.FROM = getData(toParse, ">", "<", ref iOffset);
