@@ -420,7 +420,7 @@ namespace XBLFriends
 
         #endregion
 
-        #region Constuctor
+        #region Constructor
 
         public FrmMain(bool min)
         {

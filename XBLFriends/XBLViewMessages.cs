@@ -86,7 +86,7 @@ namespace XBLFriends
         private XBLRegistry _reg = new XBLRegistry();
 
         /// <summary>
-        /// Default construtor
+        /// Default constructor
         /// </summary>
         public XBLViewMessages()
         {
@@ -116,7 +116,7 @@ namespace XBLFriends
         }
 
         /// <summary>
-        /// Retreive xbl console messages
+        /// Retrieve xbl console messages
         /// THere is no friend_collection as input
         /// Exception : none
         /// </summary>
@@ -132,7 +132,7 @@ namespace XBLFriends
         }
 
         /// <summary>
-        /// Retreive the body of a specified message
+        /// Retrieve the body of a specified message
         /// Result : the body of the message
         /// Exception : none
         /// </summary>

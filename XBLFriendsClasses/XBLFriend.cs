@@ -12,7 +12,7 @@ namespace XBLFriendsClasses {
 		private string _statusInGame;
 		private XBLGamerCard _gamerCard;
 
-		#region Accesor
+		#region Accessor
 		public XBLFriend() {
 			_gamerTile = string.Empty;
 			_description = string.Empty;

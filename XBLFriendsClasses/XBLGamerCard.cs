@@ -13,7 +13,7 @@ namespace XBLFriendsClasses {
 			_gamerCardLink = string.Empty;
 		}
 
-		#region Accesor
+		#region Accessor
 		public string GAMERCARD {
 			get {
 				return _gamerCard;

@@ -126,7 +126,7 @@ namespace OutlookStyleControls
 
 
 		/// <summary>
-		/// Calculates the width fo the button
+		/// Calculates the width of the button
 		/// </summary>
 		public int Width
 		{
